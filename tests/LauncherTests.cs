@@ -65,11 +65,17 @@ namespace Launcher.Tests
             Registry.ClassesRoot.DeleteSubKeyTree("WDJAPK", false);
             Registry.ClassesRoot.DeleteSubKeyTree(".apk", false);
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Folder, "Launcher.exe") + "\"") { UseShellExecute = false };
-            info.EnvironmentVariables["TEMP"] = Path.GetTempPath();
+            info.EnvironmentVariables["TEMP"] = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             using (Process launcher = Process.Start(info))
             {
-                PumpUntil(() => ReadFreshly(".apk") != null);
-                launcher.Kill();
+                try
+                {
+                    PumpUntil(() => ReadFreshly(".apk") != null);
+                }
+                finally
+                {
+                    launcher.Kill();
+                }
             }
             Assert.Equal("WDJAPK", ReadFreshly(".apk"));
             Assert.Equal("\"" + Path.Combine(Folder, "Launcher.exe") + "\" \"%1\"", ReadFreshly(@"WDJAPK\shell\open\command"));
@@ -116,6 +122,13 @@ namespace Launcher.Tests
 
         [Fact]
         public void WithoutThePhoneManagerItsButtonOffersItAndDoesNothing()
+        {
+            AppDomain launcher = LauncherDomain();
+            launcher.DoCallBack(ClickTheMissingPhoneManagerButton);
+            AppDomain.Unload(launcher);
+        }
+
+        private static void ClickTheMissingPhoneManagerButton()
         {
             using (var form = Show(null))
             {
