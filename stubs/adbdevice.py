@@ -52,8 +52,8 @@ def run_shell(command):
 class Stream:
     """One service the host opened. Each WRTE of ours waits for the host's OKAY before the next."""
 
-    def __init__(self, device, own_id, host_id):
-        self.device, self.own_id, self.host_id = device, own_id, host_id
+    def __init__(self, device, own_id, host_id, sync):
+        self.device, self.own_id, self.host_id, self.sync = device, own_id, host_id, sync
         self.queue, self.ready, self.buffer, self.file = [], True, b"", None
 
     def put(self, data):
@@ -77,7 +77,7 @@ class Stream:
 
     def receive(self, data):
         """sync: requests, each a 4-byte id and a 4-byte length; the host's shell input is ignored."""
-        if self.file is False:
+        if not self.sync:
             return
         self.buffer += data
         while len(self.buffer) >= 8:
@@ -147,12 +147,11 @@ class Device(socketserver.BaseRequestHandler):
         if not service.startswith(("sync:", "shell")):
             self.send(CLSE, 0, host_id)
             return
-        stream = self.streams[own_id] = Stream(self, own_id, host_id)
+        stream = self.streams[own_id] = Stream(self, own_id, host_id, service.startswith("sync:"))
         self.send(OKAY, own_id, host_id)
         if service.startswith("shell"):
             options, command = service.split(":", 1)
             output, code = run_shell(command)
-            stream.file = False
             if "v2" in options.split(","):
                 # shell v2 packets: id 1 carries output, id 3 the exit code.
                 stream.put(b"\x01" + struct.pack("<I", len(output)) + output + b"\x03" + struct.pack("<I", 1) + bytes([code]))
