@@ -161,6 +161,22 @@ namespace IWApkInstaller
             this.Height = this.winformdefaultheight;
 
             permissionPanel.Height = deafultlabelheight;
+            // The old rows are disposed, with the bold fonts that their name labels were given.
+            if (this.lowPermissionPanel != null)
+            {
+                foreach (Control row in this.lowPermissionPanel.Controls)
+                {
+                    if (row.Font != permissionPanel.Font) row.Font.Dispose();
+                }
+            }
+            foreach (Control row in permissionPanel.Controls)
+            {
+                if (row.Font != permissionPanel.Font) row.Font.Dispose();
+            }
+            while (permissionPanel.Controls.Count > 0)
+            {
+                permissionPanel.Controls[0].Dispose();
+            }
             permissionPanel.Controls.Clear();
             this.label_msg.Text = filepath;
 
@@ -368,8 +384,9 @@ namespace IWApkInstaller
             int winheight = this.winformdefaultheight + this.permissionPanel.Height - 80;
             this.MinimumSize = new Size(this.winformdefaultwidth, winheight);
             this.Height = winheight;
-            // Install is enabled after every resize, including the expand and collapse clicks.
-            this.button_install.Enabled = true;
+            // Install is enabled after every resize, unless an install is running: dropping is
+            // off only then.
+            this.button_install.Enabled = this.AllowDrop;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -519,8 +536,9 @@ namespace IWApkInstaller
                     this.Close();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                this.label_msg.Text = "启动程序异常：" + ex.Message;
             }
         }
 

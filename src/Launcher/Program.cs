@@ -46,6 +46,7 @@ namespace Launcher
                 var mWDJAPKProtocol = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(@"WDJAPK", false);
                 if(mWDJAPKProtocol != null)
                 {
+                    mWDJAPKProtocol.Close();
                     return;
                 }
 
@@ -58,9 +59,8 @@ namespace Launcher
                 {
                     using (var rstream = Assembly.GetExecutingAssembly().GetManifestResourceStream(i))
                     {
-                        // OpenWrite does not truncate. A shorter resource would leave old trailing
-                        // bytes from an earlier file.
-                        using (var wstream = File.OpenWrite(filepath))
+                        // Create truncates, so no trailing bytes of an earlier, longer file remain.
+                        using (var wstream = File.Create(filepath))
                         {
                             /// 直接写文件    
                             byte[] mybytes = new byte[rstream.Length];
