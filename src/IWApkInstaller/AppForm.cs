@@ -32,20 +32,20 @@ namespace IWApkInstaller
         /// Row unit for the permission list. It is used as a label height, as the gap after each
         /// entry and as the height of the toggle links.
         /// </summary>
-        private const int deafultlabelheight = 20;
+        private const int defaultlabelheight = 20;
 
         private string apkfilepath;
         private int winformdefaultheight;
         private int winformdefaultwidth;
         private string tracemsg;
-        private string wdjexeparth;
+        private string wdjexepath;
         private long mCounter;
 
         private Panel lowPermissionPanel;
         private Label showPermission;
         private Label lowPermissionHide;
         private int mHighPermissionHeight;
-        private int mLowPermissionHight;
+        private int mLowPermissionHeight;
 
         private IContainer components;
         private Button button_open_client;
@@ -74,16 +74,16 @@ namespace IWApkInstaller
 
         private void Form1_Load(object sender, EventArgs e)
         {
-            this.wdjexeparth = this.getwdjexepath();
+            this.wdjexepath = this.getwdjexepath();
             // The lookup always returns null, so the launcher path comes only from the copy next
             // to this executable, if one exists.
-            if (this.wdjexeparth == null && File.Exists(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"norvitec.exe"))
+            if (this.wdjexepath == null && File.Exists(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"norvitec.exe"))
             {
-                this.wdjexeparth = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"norvitec.exe";
+                this.wdjexepath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"norvitec.exe";
             }
             // With no launcher found the button offers to install the manager instead. Clicking it
             // still does nothing, because the file check fails.
-            if (this.wdjexeparth == null)
+            if (this.wdjexepath == null)
             {
                 this.button_open_client.Text = "安装豌豆荚手机精灵";
             }
@@ -97,7 +97,7 @@ namespace IWApkInstaller
             }
             else
             {
-                this.install_apk_information(this.apkfilepath);
+                this.load_apk_information(this.apkfilepath);
             }
             return;
         }
@@ -118,7 +118,7 @@ namespace IWApkInstaller
         /// Also called on every drop, so it replaces the current path even when that path turns out
         /// to be missing.
         /// </summary>
-        private void install_apk_information(string apkpath)
+        private void load_apk_information(string apkpath)
         {
             try
             {
@@ -160,7 +160,7 @@ namespace IWApkInstaller
             this.MinimumSize = new Size(this.winformdefaultwidth, this.winformdefaultheight);
             this.Height = this.winformdefaultheight;
 
-            permissionPanel.Height = deafultlabelheight;
+            permissionPanel.Height = defaultlabelheight;
             // The old rows are disposed, with the bold fonts that their name labels were given.
             if (this.lowPermissionPanel != null)
             {
@@ -253,7 +253,7 @@ namespace IWApkInstaller
                         label.Text = pers.label;
                         label.Width = permissionPanel.Width - 45;
                         label.AutoSize = false;
-                        label.Height = deafultlabelheight;
+                        label.Height = defaultlabelheight;
                         label.Location = new Point(21, 5 + this.mHighPermissionHeight);
                         this.permissionPanel.Controls.Add(label);
 
@@ -264,9 +264,9 @@ namespace IWApkInstaller
                         // next row's position.
                         detail.AutoSize = true;
                         detail.MaximumSize = new Size(permissionPanel.Width - 45, 0);
-                        detail.Location = new Point(21, 5 + this.mHighPermissionHeight + deafultlabelheight);
+                        detail.Location = new Point(21, 5 + this.mHighPermissionHeight + defaultlabelheight);
                         this.permissionPanel.Controls.Add(detail);
-                        mHighPermissionHeight += label.Height + detail.Height + deafultlabelheight;
+                        mHighPermissionHeight += label.Height + detail.Height + defaultlabelheight;
 
                     }
                 }
@@ -281,13 +281,13 @@ namespace IWApkInstaller
             showPermission.Location = new Point(5, this.mHighPermissionHeight);
             showPermission.Click += new EventHandler(ShowOtherPermission_Click);
             showPermission.ForeColor = Color.SteelBlue;
-            showPermission.Height = deafultlabelheight;
+            showPermission.Height = defaultlabelheight;
             this.permissionPanel.Controls.Add(showPermission);
 
 
             // Low-risk rows use their own offset inside a child panel that sizes itself, so they
             // can be hidden together.
-            this.mLowPermissionHight = 0;
+            this.mLowPermissionHeight = 0;
             this.lowPermissionPanel = new Panel();
             this.lowPermissionPanel.Location = new Point(0, this.mHighPermissionHeight);
             this.lowPermissionPanel.MaximumSize = new Size(permissionPanel.Width, 0);
@@ -304,8 +304,8 @@ namespace IWApkInstaller
                         label.Text = pers.label;
                         label.Width = permissionPanel.Width - 45;
                         label.AutoSize = false;
-                        label.Height = deafultlabelheight;
-                        label.Location = new Point(21, 5 + this.mLowPermissionHight);
+                        label.Height = defaultlabelheight;
+                        label.Location = new Point(21, 5 + this.mLowPermissionHeight);
                         this.lowPermissionPanel.Controls.Add(label);
 
 
@@ -313,9 +313,9 @@ namespace IWApkInstaller
                         detail.Text = pers.detail;
                         detail.AutoSize = true;
                         detail.MaximumSize = new Size(permissionPanel.Width - 45, 0);
-                        detail.Location = new Point(21, 5 + this.mLowPermissionHight + deafultlabelheight);
+                        detail.Location = new Point(21, 5 + this.mLowPermissionHeight + defaultlabelheight);
                         this.lowPermissionPanel.Controls.Add(detail);
-                        mLowPermissionHight += label.Height + detail.Height + deafultlabelheight;
+                        mLowPermissionHeight += label.Height + detail.Height + defaultlabelheight;
 
                     }
                 }
@@ -326,10 +326,10 @@ namespace IWApkInstaller
             lowPermissionHide.Text = Properties.Resources.ShowHightPermissionOnly;
             lowPermissionHide.AutoSize = true;
             lowPermissionHide.MaximumSize = new Size(permissionPanel.Width - 45, 0);
-            lowPermissionHide.Location = new Point(5, this.mLowPermissionHight);
+            lowPermissionHide.Location = new Point(5, this.mLowPermissionHeight);
             lowPermissionHide.Click += new EventHandler(HidePermission_Click);
             lowPermissionHide.ForeColor = Color.SteelBlue;
-            lowPermissionHide.Height = deafultlabelheight;
+            lowPermissionHide.Height = defaultlabelheight;
             this.lowPermissionPanel.Controls.Add(lowPermissionHide);
             this.lowPermissionPanel.Location = new Point(0, this.mHighPermissionHeight);
             // Starts collapsed. The outer panel is sized to the high-risk rows plus one row for
@@ -337,7 +337,7 @@ namespace IWApkInstaller
             this.lowPermissionPanel.Visible = false;
             this.permissionPanel.Controls.Add(this.lowPermissionPanel);
 
-            this.permissionPanel.Height = mHighPermissionHeight + deafultlabelheight;
+            this.permissionPanel.Height = mHighPermissionHeight + defaultlabelheight;
 
             adjustWindowsDisplay();
         }
@@ -352,7 +352,7 @@ namespace IWApkInstaller
             // With no high-risk rows this falls back to 78 px, the panel's designer minimum. On
             // first load the same case gives only 20 px, which the designer minimum still raises
             // to 78.
-            this.permissionPanel.Height = this.mHighPermissionHeight == 0 ? 78 : this.mHighPermissionHeight + deafultlabelheight;
+            this.permissionPanel.Height = this.mHighPermissionHeight == 0 ? 78 : this.mHighPermissionHeight + defaultlabelheight;
             adjustWindowsDisplay();
 
         }
@@ -366,7 +366,7 @@ namespace IWApkInstaller
             }
             // Expanded height is both offsets plus one row for the hide link. adjustWindowsDisplay
             // caps it.
-            this.permissionPanel.Height = this.mHighPermissionHeight + this.mLowPermissionHight + deafultlabelheight;
+            this.permissionPanel.Height = this.mHighPermissionHeight + this.mLowPermissionHeight + defaultlabelheight;
             adjustWindowsDisplay();
         }
 
@@ -431,8 +431,8 @@ namespace IWApkInstaller
                     return;
                 }
 
-                AdbService mything_adb = AdbService.Instance;
-                List<DeviceInfo> list = mything_adb.GetAvailableDevices();
+                AdbService adb = AdbService.Instance;
+                List<DeviceInfo> list = adb.GetAvailableDevices();
                 // Exactly one device must be connected. None, or more than one, stops the install
                 // before anything is copied.
                 if (list == null || list.Count == 0)
@@ -447,7 +447,7 @@ namespace IWApkInstaller
                 }
                 // The package is installed from a temp copy, not from the original path.
                 string tempApkPath = TypeConvert.CopyToTempFilePath(apk_path);
-                INSTALL_STATE installstate = mything_adb.Install(tempApkPath, true, AdbService.INSTALL_LOCATION.INSTALL_AUTO, false);
+                INSTALL_STATE installstate = adb.Install(tempApkPath, true, AdbService.INSTALL_LOCATION.INSTALL_AUTO, false);
                 if (installstate == INSTALL_STATE.INSTALL_SUCCESS)
                 {
                     this.Invoke(mInstallMsg, 0, null);
@@ -457,9 +457,9 @@ namespace IWApkInstaller
                 }
                 else
                 {
-                    this.Invoke(mInstallMsg, -1, mything_adb.Error);
-                    userLog.error_string = mything_adb.Error;
-                    userLog.error_type = mything_adb.Error_Type;
+                    this.Invoke(mInstallMsg, -1, adb.Error);
+                    userLog.error_string = adb.Error;
+                    userLog.error_type = adb.Error_Type;
                     // When the service reports no error type, a generic type is used so the log
                     // entry always carries one.
                     if (string.IsNullOrEmpty(userLog.error_type))
@@ -469,10 +469,10 @@ namespace IWApkInstaller
                     userLog.success = false;
                 }
             }
-            catch (Exception msg2)
+            catch (Exception ex)
             {
                 this.Invoke(mInstallMsg, -1, "未知错误");
-                userLog.error_string = ": " + msg2.Message;
+                userLog.error_string = ": " + ex.Message;
                 userLog.error_type = "DOUBLE_CLICK_INSTALL_FAILED";
                 userLog.success = false;
             }
@@ -530,9 +530,9 @@ namespace IWApkInstaller
             {
                 // File.Exists returns false for a null path, so with no launcher known the click
                 // does nothing.
-                if (File.Exists(this.wdjexeparth))
+                if (File.Exists(this.wdjexepath))
                 {
-                    Process pprocess = Process.Start(this.wdjexeparth, AppForm.ARG);
+                    Process pprocess = Process.Start(this.wdjexepath, AppForm.ARG);
                     this.Close();
                 }
             }
@@ -548,7 +548,7 @@ namespace IWApkInstaller
             String apkpath = ((System.
                 Array)e.Data.GetData(DataFormats.FileDrop)).
                 GetValue(0).ToString();
-            this.install_apk_information(apkpath);
+            this.load_apk_information(apkpath);
         }
 
         protected override void Dispose(bool disposing)

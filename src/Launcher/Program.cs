@@ -55,9 +55,9 @@ namespace Launcher
 
                 var filepath = Path.Combine(Environment.GetEnvironmentVariable("TEMP"), "wdjapkprotocol.exe").ToString();
                 
-                foreach (var i in finlist)
+                foreach (var name in finlist)
                 {
-                    using (var rstream = Assembly.GetExecutingAssembly().GetManifestResourceStream(i))
+                    using (var rstream = Assembly.GetExecutingAssembly().GetManifestResourceStream(name))
                     {
                         // Create truncates, so no trailing bytes of an earlier, longer file remain.
                         using (var wstream = File.Create(filepath))
