@@ -532,7 +532,7 @@ namespace IWApkInstaller
                 // does nothing.
                 if (File.Exists(this.wdjexepath))
                 {
-                    Process pprocess = Process.Start(this.wdjexepath, AppForm.ARG);
+                    Process.Start(this.wdjexepath, AppForm.ARG);
                     this.Close();
                 }
             }
@@ -545,9 +545,7 @@ namespace IWApkInstaller
         private void Form1_DragDrop(object sender, DragEventArgs e)
         {
             /// given path must point to a file
-            String apkpath = ((System.
-                Array)e.Data.GetData(DataFormats.FileDrop)).
-                GetValue(0).ToString();
+            String apkpath = ((Array)e.Data.GetData(DataFormats.FileDrop)).GetValue(0).ToString();
             this.load_apk_information(apkpath);
         }
 

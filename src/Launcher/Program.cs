@@ -51,9 +51,9 @@ namespace Launcher
                 }
 
                 List<string> list = new List<string>(Assembly.GetExecutingAssembly().GetManifestResourceNames());
-                List<string> finlist = new List<string>(list.FindAll(IsProtocolResource));
+                List<string> finlist = list.FindAll(IsProtocolResource);
 
-                var filepath = Path.Combine(Environment.GetEnvironmentVariable("TEMP"), "wdjapkprotocol.exe").ToString();
+                var filepath = Path.Combine(Environment.GetEnvironmentVariable("TEMP"), "wdjapkprotocol.exe");
                 
                 foreach (var name in finlist)
                 {
