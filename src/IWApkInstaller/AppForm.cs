@@ -59,7 +59,6 @@ namespace IWApkInstaller
         private Label label1;
         private Panel permissionPanel;
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public AppForm(string path)
         {
             this.tracemsg = "";
@@ -148,7 +147,6 @@ namespace IWApkInstaller
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void parsing_apk_information(string filepath)
         {
             label_filename.Text = "";
@@ -370,7 +368,6 @@ namespace IWApkInstaller
             adjustWindowsDisplay();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void adjustWindowsDisplay()
         {
             // The panel is capped at 250 px and scrolls past that, which bounds the window height.
@@ -389,7 +386,6 @@ namespace IWApkInstaller
             this.button_install.Enabled = this.AllowDrop;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void install_apk_proc()
         {
             AppInstallLog userLog = new AppInstallLog();

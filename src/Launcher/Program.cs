@@ -13,7 +13,6 @@ namespace Launcher
     /// </summary>
     static class Program
     {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [STAThread]
         static void Main(string[] args)
         {
@@ -36,7 +35,6 @@ namespace Launcher
             Application.Run(new IWApkInstaller.AppForm(path));
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static void RegisterApkProtocol()
         {
             try
@@ -86,7 +84,6 @@ namespace Launcher
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static bool IsProtocolResource(string name)
         {
             return name.EndsWith("wdjapkprotocol.exe");
