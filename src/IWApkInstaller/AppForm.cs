@@ -98,7 +98,6 @@ namespace IWApkInstaller
             {
                 this.load_apk_information(this.apkfilepath);
             }
-            return;
         }
 
         private string getwdjexepath()
@@ -196,14 +195,14 @@ namespace IWApkInstaller
             // unset shows as blank text and no permission rows.
             ApkHelper.GetApkManifestInfo(filepath, ref versionName, ref mPermit, ref minSdkVersion, ref detailsMsg, ref lable, ref imgurl, ref Permission, ref mPermissionItems);
             FileInfo applicationfileinfo = new FileInfo(filepath);
-            /// parsing display info
+            // parsing display info
             if (lable != null && lable != "")
             {
-                label_filename.Text = lable ?? "";
+                label_filename.Text = lable;
             }
             else
             {
-                label_filename.Text = Path.GetFileName(filepath) ?? "";
+                label_filename.Text = Path.GetFileName(filepath);
             }
             label_version.Text = versionName + " - " + TypeConvert.SetBytesSizetoSizeString(applicationfileinfo.Length);
             // Only null falls back to Android 1.0. An empty string still goes through the
@@ -229,7 +228,7 @@ namespace IWApkInstaller
                 picture_box.Image = ((System.Drawing.Image)(resources.GetObject("picture_box.Image")));
             }
            
-            /// permission list
+            // permission list
             this.mHighPermissionHeight = 0;
             if (mPermissionItems != null)
             {
@@ -499,7 +498,6 @@ namespace IWApkInstaller
             {
                 this.label_msg.Text = "安装软件异常：" + ex.Message;
             }
-            return;
         }
 
         private void button_close_Click(object sender, EventArgs e)
@@ -517,7 +515,6 @@ namespace IWApkInstaller
             {
                 e.Effect = DragDropEffects.None;
             }
-            return;
         }
 
         private void button_open_client_Click(object sender, EventArgs e)
@@ -540,7 +537,7 @@ namespace IWApkInstaller
 
         private void Form1_DragDrop(object sender, DragEventArgs e)
         {
-            /// given path must point to a file
+            // given path must point to a file
             String apkpath = ((Array)e.Data.GetData(DataFormats.FileDrop)).GetValue(0).ToString();
             this.load_apk_information(apkpath);
         }

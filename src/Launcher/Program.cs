@@ -60,7 +60,7 @@ namespace Launcher
                         // Create truncates, so no trailing bytes of an earlier, longer file remain.
                         using (var wstream = File.Create(filepath))
                         {
-                            /// 直接写文件    
+                            // 直接写文件
                             byte[] mybytes = new byte[rstream.Length];
 
                             // The whole resource is read in one call. Only the first matching
