@@ -166,15 +166,13 @@ namespace IWApkInstaller
                     if (row.Font != permissionPanel.Font) row.Font.Dispose();
                 }
             }
-            foreach (Control row in permissionPanel.Controls)
-            {
-                if (row.Font != permissionPanel.Font) row.Font.Dispose();
-            }
+            // Disposing a row also takes it out of the panel.
             while (permissionPanel.Controls.Count > 0)
             {
-                permissionPanel.Controls[0].Dispose();
+                Control row = permissionPanel.Controls[0];
+                if (row.Font != permissionPanel.Font) row.Font.Dispose();
+                row.Dispose();
             }
-            permissionPanel.Controls.Clear();
             this.label_msg.Text = filepath;
 
             // This temp path is not read later in this method.
